@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Valrinor.Base.WebSocketSharp;
+using WebSocketSharp;
 using GalraLin.Common;
 using GalraLin.SDK;
 

@@ -370,7 +370,7 @@ namespace GalraLin.Internal
 				body.Add(NZSessionRequest.keyAppSecret, NZCore.instance.configuration.appSecret);
 				body.Add(NZSessionRequest.keyIdpId, account.userId);
 				body.Add(NZSessionRequest.keyDeviceId, NZSystemInternal.instance.deviceId);
-				body.Add(NZSessionRequest.keySerialNo, NZSystemInternal.instance.os);
+				body.Add(NZSessionRequest.keySerialNo, NZSystemInternal.instance.serialNo);
 				body.Add(NZSessionRequest.keyAccessToken, account.accessToken);
 				body.Add(NZSessionRequest.keyCountry, NZSystemInternal.instance.countryCode);
 				body.Add(NZSessionRequest.keyLanguage, NZSystemInternal.instance.languageCode);
@@ -408,7 +408,7 @@ namespace GalraLin.Internal
 				body.Add(NZSessionRequest.keyAppSecret, NZCore.instance.configuration.appSecret);
 				body.Add(NZSessionRequest.keyIdpId, account.userId);
 				body.Add(NZSessionRequest.keyDeviceId, NZSystemInternal.instance.deviceId);
-				body.Add(NZSessionRequest.keySerialNo, NZSystemInternal.instance.os);
+				body.Add(NZSessionRequest.keySerialNo, NZSystemInternal.instance.serialNo);
 				body.Add(NZSessionRequest.keyAccessToken, account.accessToken);
 				body.Add(NZSessionRequest.keyCountry, NZSystemInternal.instance.countryCode);
 				body.Add(NZSessionRequest.keyLanguage, NZSystemInternal.instance.languageCode);
