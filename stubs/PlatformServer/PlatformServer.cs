@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace Stubs
@@ -29,16 +30,26 @@ namespace Stubs
         /// </summary>
         private readonly Dictionary<WebSocket, SemaphoreSlim> sessions = new Dictionary<WebSocket, SemaphoreSlim>();
 
+        private readonly WebApplication app;
+
         public PlatformServer(int openApiPort, int sessionPort)
         {
             var builder = WebApplication.CreateSlimBuilder();
             builder.Logging.ClearProviders();
             builder.WebHost.UseUrls($"http://127.0.0.1:{openApiPort}", $"http://127.0.0.1:{sessionPort}");
-            var app = builder.Build();
-            app.UseWebSockets();
-            app.MapPost("/service/createValrinorDevice2Token", CreateDeviceToken);
-            app.Map("/session", Session);
-            app.StartAsync().GetAwaiter().GetResult();
+            this.app = builder.Build();
+            this.app.UseWebSockets();
+            this.app.MapPost("/service/createValrinorDevice2Token", CreateDeviceToken);
+            this.app.Map("/session", Session);
+            this.app.StartAsync().GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// Serves until the process is asked to stop (Ctrl+C or SIGTERM).
+        /// </summary>
+        public void WaitForShutdown()
+        {
+            this.app.WaitForShutdown();
         }
 
         private async Task<IResult> CreateDeviceToken(HttpRequest request)
