@@ -58,6 +58,8 @@ namespace GalraLin.Tests
             var unknown = new NZConfiguration(new Dictionary<string, object> { { "debugLevel", "loud" }, { "serverType", "gamma" } });
             Assert.Equal(NZDebugLevel.None, unknown.debugLevel);
             Assert.Equal(NZServerType.Live, unknown.serverType);
+            var empty = new NZConfiguration(new Dictionary<string, object> { { "debugLevel", null } });
+            Assert.Equal(NZDebugLevel.Error, SKObjectExt.GetValueOrDefault(empty, "debugLevel", NZDebugLevel.Error));
         }
     }
 }

@@ -16,7 +16,7 @@ namespace GalraLin.Tests
         }
 
         [Fact]
-        public void PendingRequestsFailWith2001OnTimeoutAndOnClose()
+        public void PendingAndUnsentRequestsFailWith2001OnTimeoutAndOnClose()
         {
             var server = new WebSocketServer(System.Net.IPAddress.Loopback, StandIn.FreePort());
             server.AddWebSocketService<SilentBehavior>("/session");
@@ -33,6 +33,11 @@ namespace GalraLin.Tests
                 connection.Send(new NZSessionRequest("test://v1/wait", new Dictionary<string, object>()), (result, content) => timedOut.Add(result));
                 Assert.True(StandIn.RunFrames(() => timedOut.Count > 0));
                 Assert.Equal(2001, timedOut[0].code);
+
+                var unsent = new List<NZResult>();
+                new NZSessionConnection().Send(new NZSessionRequest("test://v1/wait", new Dictionary<string, object>()), (result, content) => unsent.Add(result));
+                Assert.True(StandIn.RunFrames(() => unsent.Count > 0));
+                Assert.Equal(2001, unsent[0].code);
 
                 NZTransaction.timeoutMilliseconds = 60000;
                 var closed = new List<NZResult>();

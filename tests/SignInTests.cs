@@ -101,6 +101,14 @@ namespace GalraLin.Tests
             var unregisteredHeard = new List<string>();
             System.Action<string, Dictionary<string, object>> listener = (uri, body) => heard.Add(uri + " " + body["playerId"]);
             System.Action<string, Dictionary<string, object>> unregistered = (uri, body) => unregisteredHeard.Add(uri);
+            var onceHeard = new List<string>();
+            System.Action<string, Dictionary<string, object>> once = null;
+            once = (uri, body) =>
+            {
+                onceHeard.Add(uri);
+                NZGameServer.UnregisterGameServerMessageListener(once);
+            };
+            NZGameServer.RegisterGameServerMessageListener(once);
             NZGameServer.RegisterGameServerMessageListener(listener);
             NZGameServer.RegisterGameServerMessageListener(unregistered);
             NZGameServer.UnregisterGameServerMessageListener(unregistered);
@@ -126,6 +134,7 @@ namespace GalraLin.Tests
                 Assert.True(StandIn.RunFrames(() => heard.Count == 2));
                 Assert.Equal("push://v1/online/onMessage " + playerId, heard[1]);
                 Assert.Empty(unregisteredHeard);
+                Assert.Equal(new[] { "game://v1/score" }, onceHeard);
             }
             finally
             {

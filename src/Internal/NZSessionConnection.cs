@@ -110,7 +110,11 @@ namespace GalraLin.Internal
 
                 if (uri.Equals(keyOnlinePushMessageUri_v1, StringComparison.OrdinalIgnoreCase) || uri.Equals(keyOnlinePushMessageUri_v2, StringComparison.OrdinalIgnoreCase))
                 {
-                    foreach (var listener in onlinePushListenerList)
+                    // The listeners are read from a copy taken under the lock that Add and Remove
+                    // take, since the main thread may change the list while this thread reads it.
+                    Action<string, Dictionary<string, object>>[] listeners;
+                    lock (onlinePushListenerList) listeners = onlinePushListenerList.ToArray();
+                    foreach (var listener in listeners)
                     {
                         // The listener is copied into a local before the closure captures it, so
                         // each queued main-thread call keeps its own listener.
@@ -183,7 +187,9 @@ namespace GalraLin.Internal
                                 if (isGameSession)
                                 {
                                     NZDebug.Debug("GameServerMessage : " + uri);
-                                    foreach (var listener in onlinePushListenerList)
+                                    // A copy is walked, so a listener may unregister itself
+                                    // while it runs.
+                                    foreach (var listener in onlinePushListenerList.ToArray())
                                     {
                                         // Unlike the push branch, listeners run here without a
                                         // try/catch, so an exception from one skips the listeners
@@ -238,12 +244,11 @@ namespace GalraLin.Internal
 
                 var json = transaction.request.RequestString();
                 NZDebug.Debug("NZSessionConnection::Send(" + json + ")");
-                // The entry is registered before sending so a fast reply can already find it; if
-                // Send throws, the entry stays registered with no timer running.
-                ws.Send(json);
-
                 // Start transaction timer
+                // The entry is registered and its timer started before sending, so a fast reply can
+                // already find it and a send that throws still ends in a timeout.
                 if (callback != null) transaction.StartTimeoutTimer(OnTimeout);
+                ws.Send(json);
             }
             catch (Exception e)
             {
@@ -294,7 +299,7 @@ namespace GalraLin.Internal
             {
                 // Duplicates are allowed, so a listener added twice is called twice; Remove drops
                 // only one copy.
-                onlinePushListenerList.Add(listener);
+                lock (onlinePushListenerList) onlinePushListenerList.Add(listener);
             }
             catch (Exception e)
             {
@@ -306,7 +311,7 @@ namespace GalraLin.Internal
         {
             try
             {
-                onlinePushListenerList.Remove(listener);
+                lock (onlinePushListenerList) onlinePushListenerList.Remove(listener);
             }
             catch (Exception e)
             {

@@ -84,9 +84,9 @@ namespace GalraLin.SDK
 
         public static TReturn GetEnumValueOrDefault<TKey, TReturn>(this NZObject<TKey, object> dictionary, TKey key, TReturn defaultValue)
         {
-            // A missing key becomes the empty string here, so the lookup below finds no name and
-            // returns the default.
-            var value = dictionary.GetValueOrDefault<TKey, string>(key, string.Empty);
+            // A missing key or a null value becomes the empty string here, so the lookup below finds
+            // no name and returns the default.
+            var value = dictionary.GetValueOrDefault<TKey, string>(key, string.Empty) ?? string.Empty;
 
             foreach (var reType in Enum.GetValues(typeof(TReturn)))
             {
