@@ -88,13 +88,13 @@ namespace GalraLin.SDK
             // no name and returns the default.
             var value = dictionary.GetValueOrDefault<TKey, string>(key, string.Empty) ?? string.Empty;
 
-            foreach (var reType in Enum.GetValues(typeof(TReturn)))
+            foreach (var enumValue in Enum.GetValues(typeof(TReturn)))
             {
                 // Names are matched without regard to case, so "red" and "RED" both map to a
                 // member named Red.
-                if (reType.ToString().ToLower() == value.ToLower())
+                if (enumValue.ToString().ToLower() == value.ToLower())
                 {
-                    return (TReturn)reType;
+                    return (TReturn)enumValue;
                 }
             }
             return defaultValue;
