@@ -116,15 +116,12 @@ namespace GalraLin.Internal
                     lock (onlinePushListenerList) listeners = onlinePushListenerList.ToArray();
                     foreach (var listener in listeners)
                     {
-                        // The listener is copied into a local before the closure captures it, so
-                        // each queued main-thread call keeps its own listener.
-                        var action = listener;
                         NZCore.instance.RunOnMainThread(() =>
                         {
-                            if (action != null)
+                            if (listener != null)
                                 try
                                 {
-                                    action(uri, body);
+                                    listener(uri, body);
                                 }
                                 catch (Exception e)
                                 {
